@@ -132,7 +132,7 @@ public class PlayerManager : MonoBehaviour, MouseListener {
 			PlayerBehaviour pb = player.GetComponent<PlayerBehaviour>();
 			// Destroy takes effect at the end of the frame, so pb can still be read below.
 			if(pb.health < 0){
-				Byebye (player);
+				removePlayer (player);
 				player = null;
 			}
 			

@@ -366,6 +366,7 @@ public class GameTests : IDisposable
 		first.health = 0;
 		Frame();
 		Assert.Equal(new[] { first }, All<PlayerBehaviour>());
+		Assert.Equal(new object[] { first.gameObject }, PlayerManager.instance.players.ToArray());
 		Assert.Equal("main", Application.loadedLevelName);
 		// The remote input, repeated each frame, brings player 2 back, so both go at once.
 		Frame();

@@ -31,6 +31,8 @@ public class InputManager : MonoBehaviour
 			receivingUdpClient = new UdpClient (localIpEndPoint);
 		} catch (System.Exception e) {
 			Debug.Log (e.ToString ());
+			// Without a socket there is nothing to receive, so no thread is started.
+			return;
 		}
 
 		// Start een nieuwe thread (in de achtergrond)
@@ -80,6 +82,10 @@ public class InputManager : MonoBehaviour
 	// Sluit de socket waarmee we verbinding maken
 	void CloseClient ()
 	{
+		// Binding failed in Start: there is no thread or socket to close.
+		if (receivingUdpClient == null) {
+			return;
+		}
 		Debug.LogWarning ("Closing remote connection.");
 		// The thread is aborted first, then the socket is closed.
 		thread.Abort ();

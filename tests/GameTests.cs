@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -171,6 +172,31 @@ public class GameTests : IDisposable
 			using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
 				socket.Bind(new IPEndPoint(IPAddress.Any, 3333));
 		}
+
+		// With the port taken, the bind error is printed, the keyboard player plays on and quitting
+		// throws nothing. The test host outlives a crashed thread, which the game does not: so no
+		// receive thread may have ended.
+		var console = Console.Out;
+		var log = new StringWriter();
+		using (var taken = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
+		{
+			taken.Bind(new IPEndPoint(IPAddress.Any, 3333));
+			Console.SetOut(log);
+			try
+			{
+				StartMain();
+				Thread.Sleep(200);
+				var receiver = (Thread)typeof(InputManager).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InputManager.instance);
+				Assert.True(receiver == null || receiver.IsAlive);
+				PlayerLoop.Quit();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+		}
+		Assert.Contains("SocketException", log.ToString());
+		Assert.DoesNotContain("NullReferenceException", log.ToString());
 	}
 
 	[Fact]

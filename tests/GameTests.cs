@@ -48,6 +48,23 @@ public class GameTests : IDisposable
 		return All<PlayerBehaviour>().Single();
 	}
 
+	// What the console shows while run runs.
+	static string Logged(Action run)
+	{
+		var console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	static void Send(string message)
 	{
 		using (var client = new UdpClient())
@@ -176,27 +193,21 @@ public class GameTests : IDisposable
 		// With the port taken, the bind error is printed, the keyboard player plays on and quitting
 		// throws nothing. The test host outlives a crashed thread, which the game does not: so no
 		// receive thread may have ended.
-		var console = Console.Out;
-		var log = new StringWriter();
+		string log;
 		using (var taken = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
 		{
 			taken.Bind(new IPEndPoint(IPAddress.Any, 3333));
-			Console.SetOut(log);
-			try
+			log = Logged(() =>
 			{
 				StartMain();
 				Thread.Sleep(200);
 				var receiver = (Thread)typeof(InputManager).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InputManager.instance);
 				Assert.True(receiver == null || receiver.IsAlive);
 				PlayerLoop.Quit();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
+			});
 		}
-		Assert.Contains("SocketException", log.ToString());
-		Assert.DoesNotContain("NullReferenceException", log.ToString());
+		Assert.Contains("SocketException", log);
+		Assert.DoesNotContain("NullReferenceException", log);
 	}
 
 	[Fact]
@@ -407,18 +418,10 @@ public class GameTests : IDisposable
 	public void TheCleanerLogsWhatItTouches()
 	{
 		var player = StartMain();
-		var console = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try
+		Assert.Contains("QQQQQ", Logged(() =>
 		{
 			player.transform.position = All<MrClean>().Single().transform.position;
 			Frame();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.Contains("QQQQQ", log.ToString());
+		}));
 	}
 }

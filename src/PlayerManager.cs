@@ -55,14 +55,14 @@ public class PlayerManager : MonoBehaviour, MouseListener {
 		
 		// Scripts uit
 		CharacterController cc1 =  player.GetComponent<CharacterController>();
-		Component[] allColliders1 = cc1.GetComponents<Collider>();
+		Collider[] allColliders1 = cc1.GetComponents<Collider>();
 		for(var b = 0; b < players.Count; b++) {
-			CharacterController c2 = (players[b] as GameObject).GetComponent<CharacterController>();
-			Component[] allColliders2 = c2.GetComponents<Collider>();
+			CharacterController cc2 = (players[b] as GameObject).GetComponent<CharacterController>();
+			Collider[] allColliders2 = cc2.GetComponents<Collider>();
 			foreach (Collider c1 in allColliders1) {
-				foreach(Collider c2_inner in allColliders2) {
+				foreach(Collider c2 in allColliders2) {
 					// Disable collision between the players
-					Physics.IgnoreCollision(c1, c2_inner);
+					Physics.IgnoreCollision(c1, c2);
 				}
 			}
 		}

@@ -138,9 +138,9 @@ public class PlayerBehaviour : MonoBehaviour {
 
 					go.transform.Rotate(new Vector3(Random.Range(0,360), Random.Range(0,360), Random.Range(0,360)));
 					
-					CharacterController rc = GetComponent(typeof(CharacterController)) as CharacterController;
+					CharacterController controller = GetComponent<CharacterController>();
 					// Fragments must not block the player that broke the field.
-					Physics.IgnoreCollision(go.collider, rc.collider);
+					Physics.IgnoreCollision(go.collider, controller.collider);
 					
 					Rigidbody rb = go.GetComponent<Rigidbody>();
 					rb.AddForce(new Vector3(Random.Range(-5f, 5f), Random.Range(-10f, 35f), Random.Range(-10f, 20f)));
